@@ -1,0 +1,42 @@
+/*
+ * Any trigger entry, whether from a character or not, starts a scene change instead of dealing
+ * damage.
+ */
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+//DESC: The damage collider attatched to any weapon that we want dealing damage
+public class NukeWeaponDamageCollider : DamageCollider
+{
+    protected override void OnTriggerEnter(Collider other)
+    {
+        StartCoroutine(SceneLoad());
+    }
+
+    /// <summary>
+    /// Waits for build index 2 to load as the single scene, then makes the scene named MenuWin
+    /// active. It then unloads build index 3, waits for that to finish, and unloads build index 4.
+    /// </summary>
+    IEnumerator SceneLoad()
+    {
+
+        AsyncOperation loadscene0 = SceneManager.LoadSceneAsync(2, LoadSceneMode.Single);
+
+        while (!loadscene0.isDone)
+        {
+            yield return null;
+        }
+
+        SceneManager.SetActiveScene(SceneManager.GetSceneByName("MenuWin"));
+
+        loadscene0 = SceneManager.UnloadSceneAsync(3);
+
+        while (!loadscene0.isDone)
+        {
+            yield return null;
+        }
+
+        loadscene0 = SceneManager.UnloadSceneAsync(4);
+    }
+}

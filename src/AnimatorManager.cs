@@ -69,7 +69,7 @@ public class AnimatorManager : MonoBehaviour
         {
             updateVertical = 1;
         }
-        else if (verticalMovement < 0 && verticalMovement > -0.5f)
+        else if (verticalMovement < 0 && verticalMovement >= -0.5f)
         {
             updateVertical = -0.5f;
         }

@@ -70,7 +70,8 @@ public class ArenaHost
                 }
                 return null;
             case "axis":
-                Input.SetAxis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
+                // An axis name may hold a space, as "Mouse X" does; the value is the last word.
+                Input.SetAxis(string.Join(" ", words[1..^1]), float.Parse(words[^1], CultureInfo.InvariantCulture));
                 return null;
             case "hold":
             case "release":

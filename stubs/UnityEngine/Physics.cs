@@ -169,6 +169,7 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
+        public float angularSpeed = 120;
         public float stoppingDistance;
         Vector3? target;
 
@@ -197,7 +198,8 @@ namespace UnityEngine.AI
             return true;
         }
 
-        // Walks on the ground plane toward the destination, facing its way, and stops at stoppingDistance.
+        // Walks on the ground plane toward the destination, turning its way at angularSpeed degrees
+        // a second, and stops at stoppingDistance.
         internal void Step()
         {
             Vector3 way = destination - transform.position;
@@ -206,7 +208,9 @@ namespace UnityEngine.AI
             if (distance > stoppingDistance)
             {
                 transform.position += way.normalized * System.Math.Min(speed * Time.deltaTime, distance - stoppingDistance);
-                transform.rotation = Quaternion.LookRotation(way);
+                float angle = Vector3.Angle(transform.forward, way);
+                float share = angle > 0 ? angularSpeed * Time.deltaTime / angle : 1;
+                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(way), share);
             }
         }
     }

@@ -1,0 +1,59 @@
+using UnityEngine;
+using Xunit;
+
+public class WorldTests : ArenaTest
+{
+    public WorldTests()
+    {
+        EnterArena();
+    }
+
+    [Fact]
+    public void SongsPlayInOrderAndStartOver()
+    {
+        AudioSource songs = Get<WorldSoundFX>("World").worldSongSource;
+        Assert.Equal("Song1", songs.clip.name);
+        Run("frames 151");
+        Assert.Equal("Song2", songs.clip.name);
+        Run("frames 101");
+        Assert.Equal("Song3", songs.clip.name);
+        Run("frames 101");
+        Assert.Equal("Song1", songs.clip.name);
+        Assert.True(songs.isPlaying);
+        Run("event Player PlayRandomSwordSound");
+        Assert.StartsWith("SwordSwing", Get<AudioSource>("Player").lastOneShot.name);
+        Run("event Player PlayRollSoundFX");
+        Assert.Contains(Get<AudioSource>("Player").clip.name, new[] { "Roll1", "Roll2" });
+    }
+
+    [Fact]
+    public void AirborneBodyFallsFastAndGroundedBodyIsPressedDown()
+    {
+        Transform player = GameObject.Find("Player").transform;
+        player.position = new Vector3(0, 50, 0);
+        // The first step still counts as grounded; the body leaves the floor at its physics step.
+        Run("frames 2");
+        Assert.Equal(-400 * 9.81f * 0.02f, Get<Rigidbody>("Player").velocity.y, 1);
+        Run("frames 12");
+        Assert.Equal(0, player.position.y);
+        Assert.True((bool)Field(Get<GravityAirborneToggle>("Player"), "isGrounded"));
+        Run("frames 10");
+        Assert.Equal(0, player.position.y);
+        Assert.Equal(0, Get<Rigidbody>("Player").velocity.y);
+    }
+
+    [Fact]
+    public void WeaponAssetDamageGoesOntoItsMeleeCollider()
+    {
+        GameObject weapon = new GameObject("Weapon");
+        new GameObject("Blade").transform.SetParent(weapon.transform, false);
+        MeleeWeaponDamageCollider collider = GameObject.Find("Blade").AddComponent<MeleeWeaponDamageCollider>();
+        WeaponManager manager = weapon.AddComponent<WeaponManager>();
+        MeleeWeaponItem item = ScriptableObject.CreateInstance<MeleeWeaponItem>();
+        item.physicalDamage = 33;
+        item.magicDamage = 7;
+        manager.SetWeaponDamage(item);
+        Assert.Equal(33, collider.physicalDamage);
+        Assert.Equal(7, collider.magicDamage);
+    }
+}

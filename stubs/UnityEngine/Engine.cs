@@ -252,7 +252,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Space,
         Q,
         R,

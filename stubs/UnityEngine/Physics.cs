@@ -26,10 +26,7 @@ namespace UnityEngine
 
     public enum ForceMode
     {
-        Force,
         Acceleration,
-        Impulse,
-        VelocityChange,
     }
 
     public class Rigidbody : Component
@@ -98,18 +95,10 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
         {
-            if (ignore)
-            {
-                ignored.Add((collider1, collider2));
-                ignored.Add((collider2, collider1));
-            }
-            else
-            {
-                ignored.Remove((collider1, collider2));
-                ignored.Remove((collider2, collider1));
-            }
+            ignored.Add((collider1, collider2));
+            ignored.Add((collider2, collider1));
         }
 
         /// <summary>

@@ -22,7 +22,8 @@ public class FightTests : ArenaTest
         Assert.Equal(480, Boss.currentHealth);
         Assert.Equal(0.8f, Get<BossEffectsManager>("Boss").xpGain, 4);
         Assert.Equal(8, Player.vbucksCount);
-        Assert.NotNull(GameObject.Find("BloodSplatter(Clone)"));
+        Vector3 contactPoint = Get<Collider>("Boss").ClosestPointOnBounds(GameObject.Find("LongSwordBlade").transform.position);
+        Assert.Equal(contactPoint, GameObject.Find("BloodSplatter(Clone)").transform.position);
         Assert.StartsWith("PhysicalDamage", Get<AudioSource>("Boss").lastOneShot.name);
         Assert.False(Get<Collider>("LongSwordBlade").enabled);
         Assert.StartsWith("no overlap", host.Execute("touch LongSword(Clone) Boss"));

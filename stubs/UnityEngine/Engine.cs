@@ -150,7 +150,7 @@ namespace UnityEngine
             return true;
         }
 
-        public static void LogException(Exception e)
+        internal static void LogException(Exception e)
         {
             log.Add(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
         }

@@ -168,7 +168,7 @@ public static class ArenaScenes
         slot.longSword = Weapon("LongSword", 20);
         slot.bloodThirster = Weapon("BloodThirster", 40);
         slot.nukeThirster = GameObject.CreatePrefab("NukeThirster");
-        slot.nukeThirster.AddComponent<Collider>().isTrigger = true;
+        slot.nukeThirster.AddComponent<Collider>();
         slot.nukeThirster.AddComponent<NukeWeaponDamageCollider>();
         slot.currentWeaponModel = slot.longSword;
         return player;
@@ -182,6 +182,7 @@ public static class ArenaScenes
     }
 
     // A sword prefab: its damage collider sits on a child, switched off until a swing enables it.
+    // Every overlap the host begins counts as a trigger, so no trigger flag is kept.
     static GameObject Weapon(string name, float damage)
     {
         GameObject weapon = GameObject.CreatePrefab(name);
@@ -193,9 +194,7 @@ public static class ArenaScenes
 
     static MeleeWeaponDamageCollider DamageColliderOn(GameObject gameObject, float damage)
     {
-        Collider collider = gameObject.AddComponent<Collider>();
-        collider.isTrigger = true;
-        collider.enabled = false;
+        gameObject.AddComponent<Collider>().enabled = false;
         MeleeWeaponDamageCollider damageCollider = gameObject.AddComponent<MeleeWeaponDamageCollider>();
         damageCollider.physicalDamage = damage;
         return damageCollider;

@@ -88,10 +88,9 @@ namespace UnityEngine
         float playingUntil = -1;
 
         /// <summary>
-        /// The last clip and volume given to PlayOneShot, kept for the host to show.
+        /// The last clip given to PlayOneShot, kept for the host to show.
         /// </summary>
         public AudioClip lastOneShot;
-        public float lastOneShotVolume;
 
         public bool isPlaying => clip != null && Time.time < playingUntil;
 
@@ -103,7 +102,6 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
             lastOneShot = oneShot;
-            lastOneShotVolume = volumeScale;
         }
     }
 }

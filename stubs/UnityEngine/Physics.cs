@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public class Collider : Behaviour
     {
-        public bool isTrigger;
         public Vector3 size = new Vector3(1, 1, 1);
 
         /// <summary>

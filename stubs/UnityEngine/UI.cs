@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        readonly HashSet<string> keywords = new HashSet<string>();
 
         public void SetColor(string name, Color value)
         {
@@ -22,9 +21,9 @@ namespace UnityEngine
 
         public Color GetColor(string name) => colors.TryGetValue(name, out Color value) ? value : default;
 
+        // Nothing is drawn, so a shader keyword changes nothing here.
         public void EnableKeyword(string keyword)
         {
-            keywords.Add(keyword);
         }
     }
 

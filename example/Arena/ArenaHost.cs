@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -91,7 +92,17 @@ public class ArenaHost
                 button.onClick.Invoke();
                 return null;
             case "event":
-                Find(words[1]).SendMessage(words[2], words.Length > 3 ? words[3] : null);
+                GameObject receiver = Find(words[1]);
+                object argument = words.Length > 3 ? words[3] : null;
+                // A function that takes an object gets the asset of that name, as an animation event's object parameter.
+                bool takesAsset = receiver.GetComponentsInChildren<MonoBehaviour>().Where(b => b.gameObject == receiver)
+                    .SelectMany(b => b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    .Any(m => m.Name == words[2] && m.GetParameters().Length == 1 && typeof(UnityEngine.Object).IsAssignableFrom(m.GetParameters()[0].ParameterType));
+                if (argument != null && takesAsset)
+                {
+                    argument = ArenaScenes.assets.GetValueOrDefault(words[3]) ?? throw new ArgumentException("no asset " + words[3]);
+                }
+                receiver.SendMessage(words[2], argument);
                 return null;
             case "enter":
                 Animator animator = Find(words[1]).GetComponent<Animator>() ?? throw new ArgumentException(words[1] + " has no animator");
@@ -124,20 +135,33 @@ public class ArenaHost
         {
             "scenes: " + string.Join(", ", SceneManager.GetLoadedScenes().Select(s => s.name + (s == SceneManager.GetActiveScene() ? " (active)" : ""))),
         };
+        IEnumerable<string> groups = Engine.ActiveObjectsWith<CanvasGroup>().Where(g => g.alpha > 0.01f).Select(g => g.name + (g.alpha < 0.995f ? $" {g.alpha:0.00}" : "")
+            + (g.name == "BossShortText" ? $" x {g.transform.localPosition.x:0}" : ""));
+        IEnumerable<string> icons = new[] { "PerksIcons", "BtIcon", "NtIcon", "Chugjug" }.Where(n => GameObject.Find(n) != null);
+        lines.Add("showing: " + string.Join(", ", groups.Concat(icons)));
         if (GameObject.Find("HUD") != null)
         {
             lines.Add($"health {Bar("HealthBar")}  stamina {Bar("StaminaBar")}  potions {Text("PotionCount")}  vbucks {Text("VbucksCount")}"
                 + $"  boss {Bar("BossBar")}  xp {Bar("WheelProgress")} ({GameObject.Find("WheelImage").GetComponent<Image>().sprite?.name})");
             lines.Add($"strength {Text("StrengthCount")}  endurance {Text("EnduranceCount")}  vitality {Text("VitalityCount")}  fatal cadence {Text("FatalCount") ?? "-"}");
-            IEnumerable<string> groups = Engine.ActiveObjectsWith<CanvasGroup>().Where(g => g.alpha > 0.01f).Select(g => g.name);
-            IEnumerable<string> icons = new[] { "PerksIcons", "BtIcon", "NtIcon", "Chugjug" }.Where(n => GameObject.Find(n) != null);
-            lines.Add("showing: " + string.Join(", ", groups.Concat(icons)));
-            foreach (string name in new[] { "Player", "Boss" })
-            {
-                GameObject character = GameObject.Find(name);
-                lines.Add($"{name}: {character.GetComponent<Animator>().currentState} at {character.transform.position}"
-                    + (name == "Boss" ? "  AI " + ((AIState)ArenaScenes.Get(character.GetComponent<AICharacterManager>(), "currentState"))?.GetType().Name : ""));
-            }
+            Animator playerAnimator = GameObject.Find("Player").GetComponent<Animator>();
+            lines.Add($"Player: {playerAnimator.currentState} at {playerAnimator.transform.position} facing {Yaw(playerAnimator.transform)}"
+                + $"  Horizontal {playerAnimator.GetFloat("Horizontal"):0.00}  Vertical {playerAnimator.GetFloat("Vertical"):0.00}  speed {playerAnimator.speed:0.00}");
+            GameObject boss = GameObject.Find("Boss");
+            Color glow = boss.GetComponent<BossEffectsManager>().wheelObject.GetComponent<Renderer>().material.GetColor("_EmissionColor");
+            lines.Add($"Boss: {boss.GetComponent<Animator>().currentState} at {boss.transform.position} facing {Yaw(boss.transform)}"
+                + "  AI " + ((AIState)ArenaScenes.Get(boss.GetComponent<AICharacterManager>(), "currentState"))?.GetType().Name
+                + (glow.r != 0 || glow.g != 0 || glow.b != 0 ? $"  wheel glow {glow.r:0} {glow.g:0} {glow.b:0}" : ""));
+            Transform camera = GameObject.Find("PlayerCamera").transform;
+            PlayerManager player = playerAnimator.GetComponent<PlayerManager>();
+            lines.Add($"camera at {camera.position} yaw {Yaw(camera)} pitch {(int)Math.Round(-Math.Asin(camera.forward.y) * 180 / Math.PI)}"
+                + (player.lockedOn ? "  looks at " + player.currentTarget.name : ""));
+            WeaponModelInstantiationSlot slot = player.GetComponentInChildren<WeaponModelInstantiationSlot>();
+            lines.Add("weapon: " + (slot.currentWeaponModelInstance ? slot.currentWeaponModelInstance.name
+                + ", damage collider " + (slot.currentWeaponModelInstance.GetComponentInChildren<Collider>().enabled ? "on" : "off") : "none"));
+            List<Transform> effects = Engine.ActiveObjectsWith<Transform>().Where(t => t.name == "BloodSplatter(Clone)" || t.name == "MetalClash(Clone)").ToList();
+            lines.Add($"effects: BloodSplatter {effects.Count(t => t.name.StartsWith("Blood"))}  MetalClash {effects.Count(t => t.name.StartsWith("Metal"))}"
+                + (effects.Count > 0 ? "  newest at " + effects.Last().position : ""));
         }
         IEnumerable<string> sounds = Engine.ActiveObjectsWith<AudioSource>().SelectMany(s => new[]
         {
@@ -153,8 +177,11 @@ public class ArenaHost
     static string Bar(string name)
     {
         Slider slider = GameObject.Find(name).GetComponent<Slider>();
-        return $"{slider.value:0.#}/{slider.maxValue:0}";
+        return $"{slider.value:0.#}/{slider.maxValue:0} width {slider.GetComponent<RectTransform>().sizeDelta.x:0}";
     }
+
+    // Whole degrees about the up axis, from 0 to 359, as the inspector shows a rotation's y.
+    static string Yaw(Transform transform) => $"{(Math.Round(Math.Atan2(transform.forward.x, transform.forward.z) * 180 / Math.PI) + 360) % 360:0}";
 
     static string Text(string name) => GameObject.Find(name)?.GetComponent<TMP_Text>().text;
 }

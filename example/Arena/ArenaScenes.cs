@@ -19,6 +19,11 @@ public static class ArenaScenes
 {
     public static readonly string[] sceneNames = { "MainMenu", "MenuLose", "MenuWin", "ArenaScene", "ArenaSurroundings" };
 
+    /// <summary>
+    /// The assets the arena holds, by name, for an animation event's object parameter.
+    /// </summary>
+    public static readonly Dictionary<string, UnityEngine.Object> assets = new Dictionary<string, UnityEngine.Object>();
+
     public static void Register()
     {
         SceneManager.AddToBuildSettings(sceneNames[0], () => BuildMenu(false, false));
@@ -29,17 +34,32 @@ public static class ArenaScenes
     }
 
     /// <summary>
-    /// Sets a field by name, private and inherited ones included; a string is converted to the
-    /// field's type, as the inspector does.
+    /// Sets a field by name, private and inherited ones included, or else a public property such as
+    /// a transform's position; a string is converted to its type, as the inspector does, a Vector3
+    /// written as three numbers joined by commas.
     /// </summary>
     public static void Set(object target, string fieldName, object value)
     {
-        FieldInfo field = Field(target.GetType(), fieldName) ?? throw new ArgumentException("no field " + fieldName + " on " + target.GetType().Name);
-        if (value is string text && field.FieldType != typeof(string))
+        FieldInfo field = Field(target.GetType(), fieldName);
+        PropertyInfo property = field == null ? target.GetType().GetProperty(fieldName) : null;
+        Type type = field?.FieldType ?? property?.PropertyType ?? throw new ArgumentException("no field " + fieldName + " on " + target.GetType().Name);
+        if (value is string text && type == typeof(Vector3))
         {
-            value = Convert.ChangeType(text, field.FieldType, CultureInfo.InvariantCulture);
+            float[] xyz = text.Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+            value = new Vector3(xyz[0], xyz[1], xyz[2]);
         }
-        field.SetValue(target, value);
+        else if (value is string && type != typeof(string))
+        {
+            value = Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+        }
+        if (field != null)
+        {
+            field.SetValue(target, value);
+        }
+        else
+        {
+            property.SetValue(target, value);
+        }
     }
 
     public static object Get(object target, string fieldName) => Field(target.GetType(), fieldName).GetValue(target);
@@ -182,13 +202,19 @@ public static class ArenaScenes
     }
 
     // A sword prefab: its damage collider sits on a child, switched off until a swing enables it.
-    // Every overlap the host begins counts as a trigger, so no trigger flag is kept.
+    // Every overlap the host begins counts as a trigger, so no trigger flag is kept. The arena holds
+    // the sword's weapon asset, with the same damage.
     static GameObject Weapon(string name, float damage)
     {
         GameObject weapon = GameObject.CreatePrefab(name);
         GameObject blade = Child(weapon, name + "Blade");
         blade.transform.localPosition = new Vector3(0, 0, 1);
         DamageColliderOn(blade, damage);
+        weapon.AddComponent<WeaponManager>();
+        MeleeWeaponItem item = ScriptableObject.CreateInstance<MeleeWeaponItem>();
+        item.name = name + "Item";
+        item.physicalDamage = (int)damage;
+        assets[item.name] = item;
         return weapon;
     }
 

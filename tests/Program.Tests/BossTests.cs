@@ -91,9 +91,8 @@ public class BossTests : ArenaTest
         Assert.Equal("DeadState", State);
         Assert.Equal("Death", BossAnimator.currentState);
         Assert.Equal("BossDeath", Get<AudioSource>("Boss").lastOneShot.name);
-        Run("event Boss SetHasFallenTrue", "frames 50");
+        Assert.Contains("AI DeadState  wheel glow 255 255 0", Run("event Boss SetHasFallenTrue", "frames 50"));
         Material wheel = GameObject.Find("Wheel").GetComponent<Renderer>().material;
-        Assert.Equal(255, wheel.GetColor("_EmissionColor").r);
         Run("frames 2");
         Assert.Equal(500, Boss.currentHealth);
         Assert.False(Boss.isDead);

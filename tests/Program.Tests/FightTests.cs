@@ -13,19 +13,18 @@ public class FightTests : ArenaTest
 
     static CharacterManager PlayerCharacter => Get<CharacterManager>("Player");
 
-    void Hit(string weapon = "LongSword(Clone)") => Run("event Player EnableDamageCollider", $"touch {weapon} Boss");
+    string Hit(string weapon = "LongSword(Clone)") => Run("event Player EnableDamageCollider", $"touch {weapon} Boss");
 
     [Fact]
     public void PlayerHitDamagesAndRewardsOncePerSwing()
     {
-        Hit();
+        string output = Hit();
         Assert.Equal(480, Boss.currentHealth);
         Assert.Equal(0.8f, Get<BossEffectsManager>("Boss").xpGain, 4);
         Assert.Equal(8, Player.vbucksCount);
         Vector3 contactPoint = Get<Collider>("Boss").ClosestPointOnBounds(GameObject.Find("LongSwordBlade").transform.position);
-        Assert.Equal(contactPoint, GameObject.Find("BloodSplatter(Clone)").transform.position);
+        Assert.Contains("weapon: LongSword(Clone), damage collider off\neffects: BloodSplatter 1  MetalClash 0  newest at " + contactPoint, output);
         Assert.StartsWith("PhysicalDamage", Get<AudioSource>("Boss").lastOneShot.name);
-        Assert.False(Get<Collider>("LongSwordBlade").enabled);
         Assert.StartsWith("no overlap", host.Execute("touch LongSword(Clone) Boss"));
         Run("event Player EnableDamageCollider", "event Player MultiplyDamage 2", "touch LongSword(Clone) Boss");
         Assert.Equal(440, Boss.currentHealth);

@@ -39,8 +39,7 @@ public class MenuTests : ArenaTest
         Run("frames 101");
         Assert.Equal("BattleBus", menu.audioSource2.clip.name);
         Assert.Equal(1, menu.whiteCover.alpha);
-        Run("frames 200");
-        Assert.InRange(menu.whiteCover.alpha, 0.45f, 0.55f);
+        Assert.Contains("showing: WhiteCover 0.5", Run("frames 200"));
         Run("frames 210");
         Assert.Equal(0, menu.whiteCover.alpha, 3);
         Run("click StartButton", "frames 3");

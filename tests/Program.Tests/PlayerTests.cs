@@ -13,12 +13,11 @@ public class PlayerTests : ArenaTest
     [Fact]
     public void MoveGoesRelativeToTheCameraAndTurnsThatWay()
     {
-        Run("set PlayerCamera PlayerCamera lookAngle 90", "axis Vertical 0.3", "frames 50");
+        string output = Run("set PlayerCamera PlayerCamera lookAngle 90", "axis Vertical 0.3", "frames 50");
         Vector3 position = GameObject.Find("Player").transform.position;
         Assert.InRange(position.x, 1.9f, 2.1f);
         Assert.InRange(position.z, -0.01f, 0.01f);
-        Assert.InRange(GameObject.Find("Player").transform.forward.x, 0.99f, 1.01f);
-        Assert.Equal(0.5f, PlayerAnimator.GetFloat("Vertical"), 2);
+        Assert.Contains("facing 90  Horizontal 0.00  Vertical 0.50", output);
     }
 
     [Theory]
@@ -124,7 +123,7 @@ public class PlayerTests : ArenaTest
         Assert.Equal(20, Get<PlayerCamera>("PlayerCamera").lookAngle, 2);
         Vector3 offset = camera.position - GameObject.Find("Player").transform.position;
         Assert.Equal(new Vector3(0, 2, -4).magnitude, offset.magnitude, 2);
-        Run("axis Vertical 0", "press Q");
+        Assert.Contains("looks at Boss", Run("axis Vertical 0", "press Q"));
         Assert.True(Player.lockedOn);
         Assert.Same(Boss, Player.currentTarget);
         Vector3 toTarget = (GameObject.Find("LockOnTransform").transform.position - camera.position).normalized;

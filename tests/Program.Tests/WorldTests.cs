@@ -29,13 +29,12 @@ public class WorldTests : ArenaTest
     [Fact]
     public void AirborneBodyFallsFastAndGroundedBodyIsPressedDown()
     {
-        Transform player = GameObject.Find("Player").transform;
-        player.position = new Vector3(0, 50, 0);
+        Assert.Contains("at (0.00, 50.00, 0.00)", Run("set Player Transform position 0,50,0"));
         // The first step still counts as grounded; the body leaves the floor at its physics step.
         Run("frames 2");
         Assert.Equal(-400 * 9.81f * 0.02f, Get<Rigidbody>("Player").velocity.y, 1);
-        Run("frames 12");
-        Assert.Equal(0, player.position.y);
+        Assert.Contains("Player: Equip at (0.00, 0.00, 0.00)", Run("frames 12"));
+        Transform player = GameObject.Find("Player").transform;
         Assert.True((bool)Field(Get<GravityAirborneToggle>("Player"), "isGrounded"));
         Run("frames 10");
         Assert.Equal(0, player.position.y);
@@ -45,15 +44,8 @@ public class WorldTests : ArenaTest
     [Fact]
     public void WeaponAssetDamageGoesOntoItsMeleeCollider()
     {
-        GameObject weapon = new GameObject("Weapon");
-        new GameObject("Blade").transform.SetParent(weapon.transform, false);
-        MeleeWeaponDamageCollider collider = GameObject.Find("Blade").AddComponent<MeleeWeaponDamageCollider>();
-        WeaponManager manager = weapon.AddComponent<WeaponManager>();
-        MeleeWeaponItem item = ScriptableObject.CreateInstance<MeleeWeaponItem>();
-        item.physicalDamage = 33;
-        item.magicDamage = 7;
-        manager.SetWeaponDamage(item);
-        Assert.Equal(33, collider.physicalDamage);
-        Assert.Equal(7, collider.magicDamage);
+        Run("event Player LoadWeapon", "event LongSword(Clone) SetWeaponDamage BloodThirsterItem", "event Player EnableDamageCollider", "touch LongSword(Clone) Boss");
+        Assert.Equal(460, Get<CharacterManager>("Boss").currentHealth);
+        Assert.StartsWith("wrong value: no asset Nothing", host.Execute("event LongSword(Clone) SetWeaponDamage Nothing"));
     }
 }

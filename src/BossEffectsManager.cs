@@ -184,11 +184,11 @@ public class BossEffectsManager : CharacterEffectsManager
         float timer = 0;
         while (timer < duration)
         {
+            timer += Time.deltaTime;
             colourn.r = Mathf.RoundToInt(Mathf.Lerp(fullemission.r, noemission.r, (timer / duration)));
             colourn.g = Mathf.RoundToInt(Mathf.Lerp(fullemission.g, noemission.g, (timer / duration)));
             wheelMaterial.SetColor("_EmissionColor", colourn);
             wheelMaterial.EnableKeyword("_EMISSION");
-            timer += Time.deltaTime;
             yield return null;
         }
     }

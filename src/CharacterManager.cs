@@ -85,7 +85,7 @@ public class CharacterManager : MonoBehaviour
             while(timer < duration)
             {
                 timer += Time.deltaTime;
-                currentHealth += healPerTick;
+                currentHealth += healPerTick * Time.deltaTime;
                 yield return null;
             }
         }

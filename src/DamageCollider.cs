@@ -2,8 +2,8 @@
  * Turns trigger overlaps with characters into TakeDamageEffect copies that are sent to the hit
  * character. Entering records the contact point and damages a target at most once per swing, and
  * exiting removes that target so it can be hit again. EnableDamageCollider and
- * DisableDamageCollider bracket an attack. Disabling clears the hit list and restores the damage
- * to its value from Awake.
+ * DisableDamageCollider bracket an attack. Disabling clears the hit list and the overlap count (no
+ * exit comes for what still overlaps) and restores the damage to its value from Awake.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -91,6 +91,7 @@ public class DamageCollider : MonoBehaviour
         damageCollider.enabled = false;
 
         playersDamaged.Clear(); // the moment you swing and you dont hit anything your list of people you damage is reset, so that way when your next attackk comes its froma  clean list
+        colliderCount = 0;
         physicalDamage = basePhysicalDamage;
     }
 

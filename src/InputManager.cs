@@ -30,7 +30,8 @@ public class InputManager : MonoBehaviour
 
     [Header("Potion")]
     [SerializeField] string drinkAnimation = "Drink";
-    [SerializeField] float healPerTick = 0.5f;
+    // Health a second while the heal lasts.
+    [SerializeField] float healPerTick = 25;
     [SerializeField] float healDuration = 2;
 
     private void Awake()

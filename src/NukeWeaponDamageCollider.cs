@@ -1,6 +1,6 @@
 /*
- * Any trigger entry, whether from a character or not, starts a scene change instead of dealing
- * damage.
+ * The first trigger entry, whether from a character or not, starts a scene change instead of
+ * dealing damage; later entries leave that one load alone.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -9,8 +9,15 @@ using UnityEngine.SceneManagement;
 //DESC: The damage collider attatched to any weapon that we want dealing damage
 public class NukeWeaponDamageCollider : DamageCollider
 {
+    bool isLoading;
+
     protected override void OnTriggerEnter(Collider other)
     {
+        if (isLoading)
+        {
+            return;
+        }
+        isLoading = true;
         StartCoroutine(SceneLoad());
     }
 

@@ -166,6 +166,10 @@ public class PlayerManager : MonoBehaviour
                 {
                     staminaTickTimer = 0;
                     currentStamina += Mathf.RoundToInt(staminaRegenAmount);
+                    if (currentStamina > maxStamina)
+                    {
+                        currentStamina = maxStamina;
+                    }
                 }
             }
         }

@@ -131,8 +131,8 @@ public class PlayerUIHudManager : MonoBehaviour
         // first starting at once and the second after 1 s.
         StopCoroutine(fader);
         StopCoroutine(shower);
-        StartCoroutine(WaitThenFadeOutPopUpOverTime(TutorialText, 2, 0));
-        StartCoroutine(WaitThenFadeInPopUpOverTime(CharacterStatsGroup, 2, 1));
+        fader = StartCoroutine(WaitThenFadeOutPopUpOverTime(TutorialText, 2, 0));
+        shower = StartCoroutine(WaitThenFadeInPopUpOverTime(CharacterStatsGroup, 2, 1));
     }
 
     private IEnumerator WaitThenFadeOutPopUpOverTime(CanvasGroup canvas, float duration, float delay)

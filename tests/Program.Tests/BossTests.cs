@@ -101,6 +101,12 @@ public class BossTests : ArenaTest
         Assert.Equal("Revive", BossAnimator.currentState);
         Run("frames 150");
         Assert.Equal(0, wheel.GetColor("_EmissionColor").g);
+        // A shorter deglow ends black too, whichever frame its timer passes the duration on.
+        Effects.StartCoroutine(Effects.GlowWheel(0.5f));
+        Run("frames 30");
+        Effects.StartCoroutine(Effects.DeglowWheel(0.5f));
+        Run("frames 30");
+        Assert.Equal(0, wheel.GetColor("_EmissionColor").g);
         Run("event Boss SetHasRisenTrue", "");
         Assert.Equal("AttackState", State);
     }

@@ -30,6 +30,14 @@ public class FightTests : ArenaTest
         Assert.Equal(440, Boss.currentHealth);
         Run("set Player PlayerManager strength 5", "event Player EnableDamageCollider", "event Player MultiplyDamage 1.5", "touch LongSword(Clone) Boss");
         Assert.Equal(380, Boss.currentHealth);
+        // The plain damage collider hits again after a disable that left the overlap open.
+        GameObject probe = new GameObject("Probe");
+        probe.AddComponent<Collider>();
+        probe.AddComponent<DamageCollider>().basePhysicalDamage = 10;
+        Run("event Probe DisableDamageCollider", "event Probe EnableDamageCollider", "touch Probe Boss");
+        Assert.Equal(370, Boss.currentHealth);
+        Run("event Probe DisableDamageCollider", "event Probe EnableDamageCollider", "touch Probe Boss");
+        Assert.Equal(360, Boss.currentHealth);
     }
 
     [Fact]

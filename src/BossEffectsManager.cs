@@ -161,16 +161,16 @@ public class BossEffectsManager : CharacterEffectsManager
     /// </summary>
     public IEnumerator GlowWheel(float duration)
     {
-        Color colourn = default(Color);
-        Color noemission = new Color(0, 0, 0);
-        Color fullemission = new Color(255, 255, 0);
+        Color colour = default(Color);
+        Color noEmission = new Color(0, 0, 0);
+        Color fullEmission = new Color(255, 255, 0);
         float timer = 0;
         while (timer < duration)
         {
             timer += Time.deltaTime;
-            colourn.r = Mathf.RoundToInt(Mathf.Lerp(noemission.r, fullemission.r, (timer / duration)));
-            colourn.g = Mathf.RoundToInt(Mathf.Lerp(noemission.g, fullemission.g, (timer / duration)));
-            wheelMaterial.SetColor("_EmissionColor", colourn);
+            colour.r = Mathf.RoundToInt(Mathf.Lerp(noEmission.r, fullEmission.r, (timer / duration)));
+            colour.g = Mathf.RoundToInt(Mathf.Lerp(noEmission.g, fullEmission.g, (timer / duration)));
+            wheelMaterial.SetColor("_EmissionColor", colour);
             wheelMaterial.EnableKeyword("_EMISSION");
             yield return null;
         }
@@ -178,16 +178,16 @@ public class BossEffectsManager : CharacterEffectsManager
 
     public IEnumerator DeglowWheel(float duration)
     {
-        Color colourn = default(Color);
-        Color noemission = new Color(0, 0, 0);
-        Color fullemission = new Color(255, 255, 0);
+        Color colour = default(Color);
+        Color noEmission = new Color(0, 0, 0);
+        Color fullEmission = new Color(255, 255, 0);
         float timer = 0;
         while (timer < duration)
         {
             timer += Time.deltaTime;
-            colourn.r = Mathf.RoundToInt(Mathf.Lerp(fullemission.r, noemission.r, (timer / duration)));
-            colourn.g = Mathf.RoundToInt(Mathf.Lerp(fullemission.g, noemission.g, (timer / duration)));
-            wheelMaterial.SetColor("_EmissionColor", colourn);
+            colour.r = Mathf.RoundToInt(Mathf.Lerp(fullEmission.r, noEmission.r, (timer / duration)));
+            colour.g = Mathf.RoundToInt(Mathf.Lerp(fullEmission.g, noEmission.g, (timer / duration)));
+            wheelMaterial.SetColor("_EmissionColor", colour);
             wheelMaterial.EnableKeyword("_EMISSION");
             yield return null;
         }

@@ -10,7 +10,7 @@ using UnityEngine;
 public class CharacterEffectsManager : MonoBehaviour
 {
     public System.Random random = new System.Random();
-    CharacterManager player;
+    CharacterManager character;
     
     public AudioSource audioSource;
 
@@ -24,7 +24,7 @@ public class CharacterEffectsManager : MonoBehaviour
 
     private void Awake()
     {
-        player = GetComponent<CharacterManager>();
+        character = GetComponent<CharacterManager>();
         audioSource = GetComponent<AudioSource>();
         worldSoundFX = FindObjectOfType<WorldSoundFX>();
     }
@@ -35,8 +35,8 @@ public class CharacterEffectsManager : MonoBehaviour
     /// </summary>
     public virtual void ProcessInstantEffect(InstantCharacterEffect effect)
     {
-        player = GetComponent<CharacterManager>();
-        effect.ProcessEffect(player);
+        character = GetComponent<CharacterManager>();
+        effect.ProcessEffect(character);
     }
 
     public void PlaySoundFX(AudioClip soundFX, float volume = 0.5f, bool randomizePitch = true, float pitchRandom = 0.1f)
@@ -72,7 +72,7 @@ public class CharacterEffectsManager : MonoBehaviour
     /// Uses the character's own prefab when one is assigned, otherwise the shared prefab on
     /// WorldCharacterEffectsManager; both spawn at the contact point with no rotation.
     /// </summary>
-    public void PlayerBloodSplatterVFX(Vector3 contactPoint)
+    public void PlayBloodSplatterVFX(Vector3 contactPoint)
     {
         //if the character has blood fx, instantiate here
         if(bloodSplatterVFX != null)
@@ -87,7 +87,7 @@ public class CharacterEffectsManager : MonoBehaviour
         }
     }
 
-    public void PlayerMetalClashVFX(Vector3 contactPoint)
+    public void PlayMetalClashVFX(Vector3 contactPoint)
     {
         //if the character has metal clash fx, instantiate here
         if (metalClashVFX != null)

@@ -91,7 +91,7 @@ public class InputManager : MonoBehaviour
     {
         playerLocomotion.isAttacking = true;
         animatorManager.PlayTargetAttackAnimation(attackAnimation, lightAttack, true);
-        attackStaminaDamage.ProcessEffect2(playerManager);
+        attackStaminaDamage.ProcessEffect(playerManager);
     }
 
     private void HandlePotionInput()

@@ -9,11 +9,11 @@ public class InstantCharacterEffect : ScriptableObject
     [Header("Effect ID")]
     public int instantEffectID;
 
-    public virtual void ProcessEffect(CharacterManager player)
+    public virtual void ProcessEffect(CharacterManager character)
     {
     }
 
-    public virtual void ProcessEffect2(PlayerManager player)
+    public virtual void ProcessEffect(PlayerManager player)
     {
     }
 }

@@ -28,22 +28,22 @@ public class NukeWeaponDamageCollider : DamageCollider
     IEnumerator SceneLoad()
     {
 
-        AsyncOperation loadscene0 = SceneManager.LoadSceneAsync(2, LoadSceneMode.Single);
+        AsyncOperation operation = SceneManager.LoadSceneAsync(2, LoadSceneMode.Single);
 
-        while (!loadscene0.isDone)
+        while (!operation.isDone)
         {
             yield return null;
         }
 
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("MenuWin"));
 
-        loadscene0 = SceneManager.UnloadSceneAsync(3);
+        operation = SceneManager.UnloadSceneAsync(3);
 
-        while (!loadscene0.isDone)
+        while (!operation.isDone)
         {
             yield return null;
         }
 
-        loadscene0 = SceneManager.UnloadSceneAsync(4);
+        operation = SceneManager.UnloadSceneAsync(4);
     }
 }

@@ -98,6 +98,6 @@ public class PlayerLocomotion : MonoBehaviour
         isRolling = true;
         animatorManager.PlayTargetActionAnimation("Roll", true);
         characterEffectsManager.PlayRollSoundFX();
-        rollStaminaDamage.ProcessEffect2(playerManager);
+        rollStaminaDamage.ProcessEffect(playerManager);
     }
 }

@@ -6,19 +6,19 @@ using UnityEngine;
 
 public class ResetActionFlag : StateMachineBehaviour
 {
-    InputManager character; //create local instance of inputmanager.cs
+    InputManager inputManager; //create local instance of inputmanager.cs
     PlayerLocomotion locomotion;
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         // The components are fetched once and reused on later entries.
-        if(character == null || locomotion == null)   //if we're not already refrencing our player locomotion, get it off of animator
+        if(inputManager == null || locomotion == null)   //if we're not already refrencing our player locomotion, get it off of animator
         {
             locomotion = animator.GetComponent<PlayerLocomotion>();
-            character = animator.GetComponent<InputManager>();
+            inputManager = animator.GetComponent<InputManager>();
         }
-        character.canMove = true;       //mke sure to enable certain variables so we're NO LONGER ROLLING
-        character.canRotate = true;
+        inputManager.canMove = true;       //mke sure to enable certain variables so we're NO LONGER ROLLING
+        inputManager.canRotate = true;
         // Turns root motion off so the locomotion code drives position again.
         animator.applyRootMotion = false;
         locomotion.isRolling = false;   //this is what we were missing at the start and our character would be stuck rolling forever

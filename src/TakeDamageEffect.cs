@@ -45,32 +45,32 @@ public class TakeDamageEffect : InstantCharacterEffect
     /// damage, sound and blood, and stagger unless they are a boss. Invincible bosses show metal
     /// clash and stagger the player's character instead. An invincible non-boss gets nothing.
     /// </summary>
-    public override void ProcessEffect(CharacterManager player)
+    public override void ProcessEffect(CharacterManager character)
     {
-        base.ProcessEffect(player);
+        base.ProcessEffect(character);
 
-        if (player.isDead)
+        if (character.isDead)
         {
             return;
         }
 
-        if(player.isInvincible == false)
+        if(character.isInvincible == false)
         {
-            CalculateDamage(player);
+            CalculateDamage(character);
 
-            PlayDamageSFX(player);
+            PlayDamageSFX(character);
 
-            PlayDamageVFX(player);
+            PlayDamageVFX(character);
 
-            if(player.isBoss == false)
+            if(character.isBoss == false)
             {
-                PlayStagger(player);
+                PlayStagger(character);
             }
         }
 
-        if(player.isInvincible == true && player.isBoss == true)
+        if(character.isInvincible == true && character.isBoss == true)
         {
-            PlayInvincibleEffects(player);
+            PlayInvincibleEffects(character);
             PlayStagger(playerManager.characterManager);
         }
     }
@@ -79,7 +79,7 @@ public class TakeDamageEffect : InstantCharacterEffect
     /// Rounds the physical damage and never deals less than 1: 0.4 rounds to 0 and is raised to 1,
     /// while 12.6 becomes 13. Health is not clamped here.
     /// </summary>
-    private void CalculateDamage(CharacterManager player)
+    private void CalculateDamage(CharacterManager character)
     {
         finalDamageDealt = Mathf.RoundToInt(physicalDamage);
 
@@ -88,15 +88,15 @@ public class TakeDamageEffect : InstantCharacterEffect
             finalDamageDealt = 1;
         }
 
-        player.currentHealth -= finalDamageDealt;
+        character.currentHealth -= finalDamageDealt;
 
         // Boss hits feed rewards. XP and Vbucks go through the boss's own conversions. Lifesteal
         // goes to jonesyC only when btUnlocked is set. When cadenceUnlocked is set, each hit adds
         // one to cadenceCount and writes the total into the fatalCount text.
-        if (player.isBoss)
+        if (character.isBoss)
         {
-            player.ConvertDmgToXP(finalDamageDealt);
-            player.ConvertDmgToVbucks(finalDamageDealt);
+            character.ConvertDmgToXP(finalDamageDealt);
+            character.ConvertDmgToVbucks(finalDamageDealt);
 
             if (playerManager.btUnlocked == true)
             {
@@ -113,7 +113,7 @@ public class TakeDamageEffect : InstantCharacterEffect
 
     private void PlayDamageVFX(CharacterManager character)
     {
-        character.characterEffectsManager.PlayerBloodSplatterVFX(contactPoint);
+        character.characterEffectsManager.PlayBloodSplatterVFX(contactPoint);
     }
 
     private void PlayDamageSFX(CharacterManager character)
@@ -124,7 +124,7 @@ public class TakeDamageEffect : InstantCharacterEffect
 
     private void PlayInvincibleEffects(CharacterManager character)
     {
-        character.characterEffectsManager.PlayerMetalClashVFX(contactPoint);
+        character.characterEffectsManager.PlayMetalClashVFX(contactPoint);
 
         AudioClip metalDamageSFX = WorldSoundFX.instance.ChooseRandomSFXFromArray(WorldSoundFX.instance.metalDamageSFX);
         character.characterEffectsManager.PlaySoundFX(metalDamageSFX);

@@ -1,6 +1,6 @@
 /*
- * Subtracts a fixed stamina amount from a PlayerManager through ProcessEffect2, which
- * ProcessInstantEffect does not call, so callers invoke ProcessEffect2 directly.
+ * Subtracts a fixed stamina amount from a PlayerManager through the ProcessEffect that takes one,
+ * which ProcessInstantEffect does not call, so callers invoke it directly.
  */
 using UnityEngine;
 
@@ -8,7 +8,7 @@ using UnityEngine;
 public class TakeStaminaDamage : InstantCharacterEffect
 {
     public float staminaDamage;
-    public override void ProcessEffect2(PlayerManager player)
+    public override void ProcessEffect(PlayerManager player)
     {
         CalculateStaminaDamage(player);
     }

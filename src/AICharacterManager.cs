@@ -213,8 +213,7 @@ public class AICharacterManager : MonoBehaviour
     {
         currentTarget.isInvincible = false;
 
-        AudioClip clip = worldSoundFX.WheelShine;
-        bossEffectsManager.PlaySoundFX(clip, 0.3f, true);
+        bossEffectsManager.PlaySoundFX(worldSoundFX.WheelShine, 0.3f, true);
 
         StartCoroutine(bossEffectsManager.GlowWheel(1));
         

@@ -74,8 +74,7 @@ public class BossEffectsManager : CharacterEffectsManager
         {
             processEffect3 = false;
             animatorManager.PlayTargetActionAnimation("WheelReset", false, true, true);
-            AudioClip clip = worldSoundFX.WheelReset;
-            PlaySoundFX(clip, 0.5f);
+            PlaySoundFX(worldSoundFX.WheelReset, 0.5f);
         }
         prevInterval = newInterval;
     }
@@ -101,8 +100,7 @@ public class BossEffectsManager : CharacterEffectsManager
         characterManager.isInvincible = false;
         playerUIHudManager.wheelProgress.ChangeSprite(playerUIHudManager.wheelProgress.wheelIntervals[0]);
         animatorManager.PlayTargetActionAnimation("WheelReset", false, true, true);
-        AudioClip clip2 = worldSoundFX.WheelReset;
-        PlaySoundFX(clip2, 0.5f);
+        PlaySoundFX(worldSoundFX.WheelReset, 0.5f);
     }
     /// <summary>
     /// Check XP Intervals to see when to spin or stop the wheel. 
@@ -145,15 +143,13 @@ public class BossEffectsManager : CharacterEffectsManager
     public void TweakWheel()
     {
         animatorManager.PlayTargetActionAnimation("WheelTweak", false, true, true);
-        AudioClip clip = worldSoundFX.WheelTweak;
-        PlaySoundFX(clip, 0.5f);
+        PlaySoundFX(worldSoundFX.WheelTweak, 0.5f);
     }
     
     public void TurnWheel()
     {
         animatorManager.PlayTargetActionAnimation("WheelTurn", false, true, true);
-        AudioClip clip2 = worldSoundFX.WheelTurn;
-        PlaySoundFX(clip2, 0.5f);
+        PlaySoundFX(worldSoundFX.WheelTurn, 0.5f);
     }
 
     /// <summary>

@@ -77,12 +77,12 @@ public class CharacterEffectsManager : MonoBehaviour
         //if the character has blood fx, instantiate here
         if(bloodSplatterVFX != null)
         {
-            GameObject bloodSplatter = Instantiate(bloodSplatterVFX, contactPoint, Quaternion.identity);
+            Instantiate(bloodSplatterVFX, contactPoint, Quaternion.identity);
         }
         //otherwise,....
         else
         {
-            GameObject bloodSplatter = Instantiate(
+            Instantiate(
                 WorldCharacterEffectsManager.instance.bloodSplatterVFX, contactPoint, Quaternion.identity);
         }
     }
@@ -92,12 +92,12 @@ public class CharacterEffectsManager : MonoBehaviour
         //if the character has metal clash fx, instantiate here
         if (metalClashVFX != null)
         {
-            GameObject metalClash = Instantiate(metalClashVFX, contactPoint, Quaternion.identity);
+            Instantiate(metalClashVFX, contactPoint, Quaternion.identity);
         }
         //otherwise,....
         else
         {
-            GameObject metalClash = Instantiate(
+            Instantiate(
                 WorldCharacterEffectsManager.instance.metalClashVFX, contactPoint, Quaternion.identity);
         }
     }

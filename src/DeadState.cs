@@ -13,8 +13,7 @@ public class DeadState : AIState
         {
             aiCharacter.hasRisen = false;
             aiCharacter.animatorManager.PlayTargetActionAnimation("Death", true);
-            AudioClip clip = aiCharacter.worldSoundFX.BossDeath;
-            aiCharacter.bossEffectsManager.PlaySoundFX(clip, 0.3f);
+            aiCharacter.bossEffectsManager.PlaySoundFX(aiCharacter.worldSoundFX.BossDeath, 0.3f);
             once = true;
         }
 
